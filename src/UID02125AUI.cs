@@ -61,7 +61,7 @@ namespace Ixlelin.UserPanel
           _XEventArgs.Data["LOOKUP_DATA"] = _UID02125AV.ZZLookup;
           _XEventArgs.Data["LOOKUP_COLUMN_NAME"] = "TRANS_TP_CODE";
           _UID02125AV.ZZPanels["UID02125A", "lookup"] = _UID02125AV.ZZLookup;
-          _UID02125AV.ZZPanels["UID02125A", "column"] = _UID02125AV.ZZLookup;
+          _UID02125AV.ZZPanels["UID02125A", "column"] = _UID02125AV.ZZWebOption;
         }
       }
       else if (cDefined_Code == "PICKUP")
@@ -82,7 +82,7 @@ namespace Ixlelin.UserPanel
         _UID02125AV.ZZLookup = _UID02125AV.ZZPanels["UID02125A", "lookup"];
         _UID02125AV.ZZWebOption = _UID02125AV.ZZPanels["UID02125A", "column"];
         _UID02125AV.ZZEventStage = _UID02125AV.ZZPanels["UID02125A", "stage"];
-        oWebWxfPanel.VIEW_STATUS = _UID02125AV.ZZPanels.getVContexts("UID02125A", "view_status");
+        _UID02125AV.ZZWxfPanel.VIEW_STATUS = _UID02125AV.ZZPanels.getVContexts("UID02125A", "view_status");
         o.TRANS_TP_CODE = _UID02125AV.ZZPanels["UID02125A", "XTRANS_TP_CODE"];
       }
       ZZTrace.Debug(ZFILE_NAME, "...123456...DATA_STATUS_CODE1 ");

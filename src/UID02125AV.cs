@@ -508,6 +508,10 @@ namespace Ixlelin.UserPanel
 			get { return _WebOption.Text;    }
 			set { _WebOption.Text = value;   }
 		}
+		public WebCellsPanel ZZWxfPanel
+		{
+			get { return _WebCellsPanel; }
+		}
 		public WebPanels ZZPanels
 		{
 			get { return objWebPanels;  }

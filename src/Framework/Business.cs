@@ -98,7 +98,10 @@ namespace Ixlelin.Framework.Business
         }
     }
 
-    /// <summary>Builds a seeded query (ZZUSQL: its columns in order) as oZZQLite, at most Restrict rows (0: all).</summary>
+    /// <summary>
+    /// Builds a seeded query (ZZUSQL: its columns in order) as oZZQLite, at most Restrict rows
+    /// (0: all), restricted to the rows that the data permission of the live block's user allows.
+    /// </summary>
     public class ZZSQLStatement
     {
         public StreamContext Trans;
@@ -119,6 +122,14 @@ namespace Ixlelin.Framework.Business
                 oMapping.ColumnName = oRow["COLUMN_NAME"];
                 oZZQLite.AttributeMappings.Add(oMapping);
             }
+            ZZDataPermission oPermission = new ZZDataPermission();
+            oPermission.Trans = Trans;
+            oPermission.TABLE_NAME = oZZQLite.AttributeMappings[0].TableName;
+            oPermission.ZZLOGON_ID = Trans.Contexts("SELECT LOGON_ID FROM ZZLIVE WHERE LIVE_BLOCK = @p0", ZZLiveBlock).Select(o => o["LOGON_ID"]).FirstOrDefault();
+            oPermission.DataAccessRight();
+            Condition oCondition = new Condition();
+            oPermission.AccessCondition(oCondition);
+            oZZQLite.Wheres.Add(oCondition);
         }
     }
 
@@ -128,7 +139,7 @@ namespace Ixlelin.Framework.Business
     /// </summary>
     public class ZZQLite
     {
-        private List<Condition> _Wheres = new List<Condition>();
+        internal List<Condition> Wheres = new List<Condition>();
         public StreamContext Trans;
         public int Restrict;
         public string SQLStatement = "";
@@ -146,13 +157,13 @@ namespace Ixlelin.Framework.Business
             {
                 oCondition.NewCondition().Expression(cColumn, cText);
             }
-            _Wheres.Add(oCondition);
+            Wheres.Add(oCondition);
         }
 
         public void Make()
         {
             Dictionary<string, object> oValues = new Dictionary<string, object>();
-            List<string> oWheres = _Wheres.Select(o => o.Sql(oValues)).Where(c => c != "").ToList();
+            List<string> oWheres = Wheres.Select(o => o.Sql(oValues)).Where(c => c != "").ToList();
             SQLStatement = "SELECT " + string.Join(", ", AttributeMappings.Select(o => StreamContext.Quote(o.TableName + "." + o.ColumnName)))
                 + " FROM " + StreamContext.Quote(AttributeMappings[0].TableName)
                 + (oWheres.Count > 0 ? " WHERE " + string.Join(" AND ", oWheres) : "")

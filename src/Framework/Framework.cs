@@ -10,10 +10,12 @@ namespace Ixlelin.Framework
 {
     public static class ZZGeneral
     {
-        /// <summary>The database file that the setting DbName names, from the application's folder.</summary>
+        /// <summary>The database file that the setting DbName names, from the application's folder; read once.</summary>
+        private static readonly string _DbName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["DbName"] ?? "");
+
         public static string DbName()
         {
-            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["DbName"] ?? "");
+            return _DbName;
         }
 
         public static string Base64Encoder(string cText)

@@ -343,6 +343,7 @@ namespace Ixlelin.Framework.UI
     {
         private List<string[]> _Wheres = new List<string[]>();
         private Wxf _Wxf = new Wxf();
+        private string _ZZLiveBlock = "";
         public string ZZMUKI_EDITION = "";
         public string Name = "";
         public string UID_CODE = "";
@@ -359,21 +360,24 @@ namespace Ixlelin.Framework.UI
         public StreamContext Trans;
         public VContexts VIEW_STATUS = new VContexts();
 
-        public void OnInit(HttpContext objHttpContext) { VIEW_STATUS["PAGE"] = objHttpContext.Request[Name + "_PAGE"]; }
+        public void OnInit(HttpContext objHttpContext)
+        {
+            VIEW_STATUS["PAGE"] = objHttpContext.Request[Name + "_PAGE"];
+            _ZZLiveBlock = objHttpContext.Request["ZZLiveBlock"] ?? "";
+        }
 
         public void AddXWhereClause(string cKind, string cColumns, string cText) { _Wheres.Add(new[] { cKind, cColumns, cText }); }
 
-        /// <summary>Reads the rows; a new search starts at the first page.</summary>
         public void Process()
         {
             ZZSQLStatement oStatement = new ZZSQLStatement();
             oStatement.Trans = Trans;
             oStatement.UID_CODE = UID_CODE;
+            oStatement.ZZLiveBlock = _ZZLiveBlock;
             oStatement.Process(USQL_CODE);
             foreach (string[] o in _Wheres) oStatement.oZZQLite.AddXWhereClause(o[0], o[1], o[2]);
             oStatement.oZZQLite.Make();
             _Wxf = oStatement.oZZQLite.Rows();
-            if (ZZEventArgs == "RETRIEVE;LOOKUP") VIEW_STATUS["PAGE"] = "0";
         }
 
         internal void Render(HtmlTextWriter objTextWriter)
