@@ -187,7 +187,9 @@ namespace UID02125A.Tests
             Assert.DoesNotContain("Security code 1", cPage);
             Assert.Contains("<th>Screen</th>", cPage);
             Assert.Equal("<li>UID02125A: NotAddnewRight</li>", Exceptions(Post(cPage, "ZZEventArgs=SAVE", "ZZVIEW_STATUS_CODE=ADDNEW", "Txt_ZUTRNTPM_TRANS_TP_CODE=X", "Txt_ZUTRNTPM_TRANS_TP_NAME01=X")));
-            Assert.Equal("<li>UID02125A: NotAccessRight</li>", Exceptions(Page("ZZLiveBlock=UNKNOWN")));
+            Add("A", "Open");
+            cPage = Page("ZZLiveBlock=UNKNOWN");
+            Assert.Equal("<li>UID02125A: NotAccessRight</li>|", Exceptions(cPage) + "|" + List(cPage));
         }
 
         [Fact]

@@ -109,6 +109,7 @@ namespace Ixlelin.Framework.Business
         public string ZZLiveBlock = "";
         public int Restrict;
         public ZZQLite oZZQLite;
+        internal string ZZLOGON_ID;
 
         public void Process(string cUSQL_CODE)
         {
@@ -125,7 +126,7 @@ namespace Ixlelin.Framework.Business
             ZZDataPermission oPermission = new ZZDataPermission();
             oPermission.Trans = Trans;
             oPermission.TABLE_NAME = oZZQLite.AttributeMappings[0].TableName;
-            oPermission.ZZLOGON_ID = Trans.Contexts("SELECT LOGON_ID FROM ZZLIVE WHERE LIVE_BLOCK = @p0", ZZLiveBlock).Select(o => o["LOGON_ID"]).FirstOrDefault();
+            oPermission.ZZLOGON_ID = ZZLOGON_ID = Trans.Contexts("SELECT LOGON_ID FROM ZZLIVE WHERE LIVE_BLOCK = @p0", ZZLiveBlock).Select(o => o["LOGON_ID"]).FirstOrDefault();
             oPermission.DataAccessRight();
             Condition oCondition = new Condition();
             oPermission.AccessCondition(oCondition);

@@ -335,9 +335,9 @@ namespace Ixlelin.Framework.UI
     }
 
     /// <summary>
-    /// The list of a seeded query, PageSize rows a page (its state, VIEW_STATUS, holds the PAGE),
-    /// filtered by AddXWhereClause; the row of Pointer_Value is marked, and in lookup mode
-    /// (WxfLook_Up) a row picks its record up.
+    /// The list of a seeded query for a user with the ACCESS right, PageSize rows a page (its
+    /// state, VIEW_STATUS, holds the PAGE), filtered by AddXWhereClause; the row of Pointer_Value
+    /// is marked, and in lookup mode (WxfLook_Up) a row picks its record up.
     /// </summary>
     public class WebCellsPanel
     {
@@ -375,6 +375,9 @@ namespace Ixlelin.Framework.UI
             oStatement.UID_CODE = UID_CODE;
             oStatement.ZZLiveBlock = _ZZLiveBlock;
             oStatement.Process(USQL_CODE);
+            ZZDocsPermission oPermission = new ZZDocsPermission();
+            oPermission.Trans = Trans;
+            if (!oPermission.AccessRight(UID_CODE, oStatement.ZZLOGON_ID, "ACCESS")) return;
             foreach (string[] o in _Wheres) oStatement.oZZQLite.AddXWhereClause(o[0], o[1], o[2]);
             oStatement.oZZQLite.Make();
             _Wxf = oStatement.oZZQLite.Rows();
