@@ -185,6 +185,7 @@ namespace Ixlelin.Framework.Business
             oWxf.XDeclareFinal();
             ZZCOLUMN oColumn = new ZZCOLUMN();
             oColumn.Trans = Trans;
+            List<bool> oIsKey = AttributeMappings.Select(o => { oColumn.getDefault(o.TableName, o.ColumnName); return oColumn.PK_COLUMN_BIT; }).ToList();
             for (; !oRows.EOF; oRows.MoveNext())
             {
                 oWxf.AddNew();
@@ -192,8 +193,7 @@ namespace Ixlelin.Framework.Business
                 for (int i = 0; i < AttributeMappings.Count; i++)
                 {
                     oWxf[AttributeMappings[i].Name] = oRows[i];
-                    oColumn.getDefault(AttributeMappings[i].TableName, AttributeMappings[i].ColumnName);
-                    if (oColumn.PK_COLUMN_BIT) oKeys.Add(ZZGeneral.Base64Encoder(AttributeMappings[i].ColumnName + "=" + oRows[i]));
+                    if (oIsKey[i]) oKeys.Add(ZZGeneral.Base64Encoder(AttributeMappings[i].ColumnName + "=" + oRows[i]));
                 }
                 oWxf.PK_DATA = string.Join("|", oKeys);
                 oWxf.Update();
