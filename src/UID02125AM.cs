@@ -337,6 +337,7 @@ namespace Ixlelin.UserPanel
                 _Entity.USECURITY_CODE4                = exsistEntity.ZSECURITY_CODE4               ;    
                 _Entity.USECURITY_CODE5                = exsistEntity.ZSECURITY_CODE5               ;    
                 _Entity.USECURITY_CODE6                = exsistEntity.ZSECURITY_CODE6               ;    
+                _Entity.USECURITY_RIGHT                = exsistEntity.ZSECURITY_RIGHT               ;
 
                  _Entity.DATA_STATUS_CODE              = "Verified";
 
@@ -397,6 +398,7 @@ namespace Ixlelin.UserPanel
             _Entity.USECURITY_CODE4           = _newEntity.ZSECURITY_CODE4;    
             _Entity.USECURITY_CODE5           = _newEntity.ZSECURITY_CODE5;    
             _Entity.USECURITY_CODE6           = _newEntity.ZSECURITY_CODE6;    
+            _Entity.USECURITY_RIGHT           = _newEntity.ZSECURITY_RIGHT;
 
             _newEntity.TRANS_TP_CODE                  = _Entity.TRANS_TP_CODE                 ;
             _newEntity.TRANS_TP_NAME01                = _Entity.TRANS_TP_NAME01               ;
@@ -462,6 +464,7 @@ namespace Ixlelin.UserPanel
                     _Entity.USECURITY_CODE4           = _exsistEntity.ZSECURITY_CODE4;    
                     _Entity.USECURITY_CODE5           = _exsistEntity.ZSECURITY_CODE5;    
                     _Entity.USECURITY_CODE6           = _exsistEntity.ZSECURITY_CODE6;  
+                    _Entity.USECURITY_RIGHT           = _exsistEntity.ZSECURITY_RIGHT;
 
                     _Entity.DATA_STATUS_CODE = "Verified";
                 }

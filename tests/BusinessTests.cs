@@ -36,7 +36,7 @@ namespace UID02125A.Tests
             UID02125AM oLogic = Logic("NORTH");
             UID02125AE oEntity = oLogic.AddNew(Entity(" T1 ", "Sales", "+"));
             oLogic.Trans.Commit();
-            Assert.Equal("Verified", oEntity.DATA_STATUS_CODE);
+            Assert.Equal("Verified|30", oEntity.DATA_STATUS_CODE + "|" + oEntity.USECURITY_RIGHT);
             VContexts oRow = Assert.Single(Rows("SELECT * FROM ZUTRNTPM"));
             Assert.Equal("T1|Sales|+|NORTH|NORTH|30", string.Join("|", new[] { "TRANS_TP_CODE", "TRANS_TP_NAME01", "SIGN_CODE", "ZADD_USER", "ZSECURITY_CODE1", "ZSECURITY_RIGHT" }.Select(c => oRow[c])));
             Assert.NotEqual("", oRow["ZADD_DATE"]);
@@ -58,7 +58,7 @@ namespace UID02125A.Tests
             UID02125AM oLogic = Logic("ADMIN");
             UID02125AE oEntity = oLogic.Update(Entity("T1", "Returns", "-"));
             oLogic.Trans.Commit();
-            Assert.Equal("Verified|ADMIN", oEntity.DATA_STATUS_CODE + "|" + oEntity.UZCHG_USER);
+            Assert.Equal("Verified|ADMIN|0", oEntity.DATA_STATUS_CODE + "|" + oEntity.UZCHG_USER + "|" + oEntity.USECURITY_RIGHT);
             VContexts oRow = Rows("SELECT * FROM ZUTRNTPM")[0];
             Assert.Equal("Returns|-|ADMIN", oRow["TRANS_TP_NAME01"] + "|" + oRow["SIGN_CODE"] + "|" + oRow["ZCHG_USER"]);
             Assert.NotEqual("", oRow["ZCHG_DATE"]);

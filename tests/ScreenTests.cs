@@ -202,6 +202,8 @@ namespace UID02125A.Tests
             cPage = Post(cPage, "ZZEventArgs=SAVE", "ZZVIEW_STATUS_CODE=ADDNEW", "Txt_ZUTRNTPM_TRANS_TP_CODE=N2", "Txt_ZUTRNTPM_TRANS_TP_NAME01=North two");
             Assert.Equal("N1,N2", List(cPage));
             Assert.Equal("NORTH", Rows("SELECT ZSECURITY_CODE1 FROM ZUTRNTPM WHERE TRANS_TP_CODE = 'N2'")[0]["ZSECURITY_CODE1"]);
+            cPage = Page("lnk_ZUTRNTPM_TRANS_TP_CODE=N2");
+            Assert.Equal("30", Regex.Match(cPage, "USECURITY_RIGHT\">([^<]*)<").Groups[1].Value);
         }
     }
 }
