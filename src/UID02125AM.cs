@@ -125,7 +125,7 @@ namespace Ixlelin.UserPanel
 
             QueryRows    _QueryRows       = new QueryRows(Trans);   
             _QueryRows.CommandText        = _ZZQLite.SQLStatement;
-            _QueryRows.Top                = 10;
+            _QueryRows.Top                = objEventArgs.Top + 1;
             _QueryRows.Open();
 
             Wxf _Wxf =   new Wxf();

@@ -424,6 +424,7 @@ namespace Ixlelin.UserPanel
 			_ZZBTNS1.DATA_STATUS_CODE = _UID02125AEntity.DATA_STATUS_CODE;
 			_ZZBTNS1.Process();
 			if(_ZZBTNS1.BTNS != null){
+				objWebBTNS.BTNS.AddRange(_ZZBTNS1.BTNS);
 			}
 
 			ZZBTNS M02000 = new ZZBTNS();
@@ -438,6 +439,7 @@ namespace Ixlelin.UserPanel
 			M02000.DATA_STATUS_CODE = _UID02125AEntity.DATA_STATUS_CODE;
 			M02000.Process();
 			if(M02000.BTNS != null){
+				objWebBTNS.BTNS.AddRange(M02000.BTNS);
 			}
 			oWindow.AddToolBar(objWebBTNS);
 			objZUTRNTPM_USTAGE_CODE.Text = ZZVIEW_STAGEU_CODE;

@@ -150,6 +150,9 @@ namespace UID02125A.Tests
             Assert.Equal("B|Sales", oRow["TRANS_TP_CODE"] + "|" + oRow["TRANS_TP_NAME01"]);
             Assert.Equal(Entity("B").PK_DATA, oRow["PK_DATA"]);
             Assert.Equal(2, Logic("ADMIN").Search(new XEventArgs { Top = 10 }, Entity("")).Wxf.Rows.Count);
+            Dispose();
+            for (int i = 1; i <= 10; i++) Add("C" + i.ToString("00"), "Other " + i);
+            Assert.Equal(11, Logic("ADMIN").Search(new XEventArgs { Top = 10 }, Entity("")).Wxf.Rows.Count);
         }
 
         [Fact]
