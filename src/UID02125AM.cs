@@ -132,8 +132,7 @@ namespace Ixlelin.UserPanel
             _Wxf.XDeclareStart();
             foreach(AttributeMapping oMapping in _ZZQLite.AttributeMappings)
             {
-               AttributeMapping objMapping  = (AttributeMapping) oMapping;
-               _Wxf.XDeclare(objMapping);
+               _Wxf.XDeclare(oMapping);
             }
             _Wxf.XDeclareFinal();
 
@@ -150,12 +149,10 @@ namespace Ixlelin.UserPanel
                 int iCnt =  0;
                 foreach(AttributeMapping oMapping in _ZZQLite.AttributeMappings)
                 {
-                    AttributeMapping objMapping  =  (AttributeMapping) oMapping;
-
                     object oVALUE                =  _QueryRows[iCnt];
-                    _Wxf[objMapping.Name]        =  oVALUE;
+                    _Wxf[oMapping.Name]          =  oVALUE;
 
-                    _ZZCOLUMN.getDefault(objMapping.TableName, objMapping.ColumnName);
+                    _ZZCOLUMN.getDefault(oMapping.TableName, oMapping.ColumnName);
 
                     if(_ZZCOLUMN.PK_COLUMN_BIT)
                     {
@@ -163,7 +160,7 @@ namespace Ixlelin.UserPanel
                         {
                             sPK_DATA += "|";
                         }
-                       sPK_DATA +=  ZZGeneral.Base64Encoder(objMapping.ColumnName+ "="+ oVALUE);
+                       sPK_DATA +=  ZZGeneral.Base64Encoder(oMapping.ColumnName+ "="+ oVALUE);
                     }
                     iCnt++;
                 }
@@ -251,10 +248,8 @@ namespace Ixlelin.UserPanel
                     string LookupData    =      objEventArgs.Data["LOOKUP_DATA"]      ;
                     ColumnNames         +=	    ";";
                     string[] cNames		 =	    ColumnNames.Split(';');
-                    int Cnt = 0;
-                    foreach(string columnName in cNames) 
+                    foreach(string cName in cNames) 
                     {
-                        string cName = columnName;
                         if(objEventArgs.Data.Count > 1)
                         {
                             Condition objCondition2 = objCondition.NewCondition();
@@ -264,7 +259,6 @@ namespace Ixlelin.UserPanel
                         {
                             objCondition.Expression(cName,LookupData);
                         }
-                        Cnt++;
                     }
 
                     objRetrieveEntity.OrderBy("TRANS_TP_CODE", ZZOrderByAsc);  
@@ -526,7 +520,7 @@ namespace Ixlelin.UserPanel
             return _Entity;
         }
 
-        public UID02125AE UserDefine(XEventArgs cMethod, UID02125AE _Entity)
+        public UID02125AE UserDefine(XEventArgs objEventArgs, UID02125AE _Entity)
         {
            return _Entity;
         }
