@@ -68,7 +68,7 @@ namespace Ixlelin.UserPanel
       {
         // ZZEventOpts holds pairs split on '|' and '=', with Base64 decoding turned on; only
         // TRANS_TP_CODE is read from it.
-        Ixlelin.Framework.Util.Spliter o_Spliter = new Ixlelin.Framework.Util.Spliter(_UID02125AV.ZZEventOpts);
+        Spliter o_Spliter = new Spliter(_UID02125AV.ZZEventOpts);
         o_Spliter.Separator = '|';
         o_Spliter.Separatorb = '=';
         o_Spliter.DecodeBase64 = true;
@@ -246,7 +246,6 @@ namespace Ixlelin.UserPanel
       // The view must be initialised first, because DbName, the event arguments, the status code
       // and the logon ID are all read from it.
       _UID02125AV.OnInit(objHttpContext);
-      DbName = _UID02125AV.DbName;
       DbName = _UID02125AV.DbName;
       ZZEventArgs = _UID02125AV.ZZEventArgs;
       ZZVIEW_STATUS_CODE = _UID02125AV.ZZVIEW_STATUS_CODE;
