@@ -49,7 +49,7 @@ namespace Ixlelin.UserPanel
 		WebCaption objZUTRNTPM_USTAGE_CODE = new WebCaption();
 		WebHideBox objDATA_VFS_UXDIR_CODE = new WebHideBox();
 		WebCaption objZUTRNTPM_XUID_CODE = new WebCaption();
-		List<AComponent> _ZZCDFElect = new List<AComponent>();
+		List<AComponent> _ZZCDFComponents = new List<AComponent>();
 		public List<LogisticException> Exceptions = new List<LogisticException>();
 		
 		string _ATVT_CODE = "";
@@ -303,8 +303,8 @@ namespace Ixlelin.UserPanel
 				oAcomponent.NEW_LINE = true;
 				oAcomponent.NEW_CELL = true;
 				oAcomponent.LINE_REVEAL = false;
-				// Each extra control is kept in _ZZCDFElect as well as being added to the form.
-				_ZZCDFElect.Add(oAcomponent);
+				// Each extra control is kept in _ZZCDFComponents as well as being added to the form.
+				_ZZCDFComponents.Add(oAcomponent);
 				oXForm.AddObject(oAcomponent);
 			}
 			// The security, stage and audit captions are added only when the logon user has the
@@ -414,32 +414,32 @@ namespace Ixlelin.UserPanel
 			objZZToolBar.Process();
 			objWebBTNS = objZZToolBar.XWebBTNS;
 
-			ZZBTNS _ZZBTNS1 = new ZZBTNS();
-			_ZZBTNS1.BTNS_CODE = "UID02125A_FUNS;Basic_VFS";
+			ZZBTNS objFunsBTNS = new ZZBTNS();
+			objFunsBTNS.BTNS_CODE = "UID02125A_FUNS;Basic_VFS";
 
-			_ZZBTNS1.UID_CODE = UID_CODE;
-			_ZZBTNS1.BTN_CLASS_CODE = "FUNS";
+			objFunsBTNS.UID_CODE = UID_CODE;
+			objFunsBTNS.BTN_CLASS_CODE = "FUNS";
 
-			_ZZBTNS1.Trans = Trans;
-			_ZZBTNS1.DATA_STATUS_CODE = _UID02125AEntity.DATA_STATUS_CODE;
-			_ZZBTNS1.Process();
-			if(_ZZBTNS1.BTNS != null){
-				objWebBTNS.BTNS.AddRange(_ZZBTNS1.BTNS);
+			objFunsBTNS.Trans = Trans;
+			objFunsBTNS.DATA_STATUS_CODE = _UID02125AEntity.DATA_STATUS_CODE;
+			objFunsBTNS.Process();
+			if(objFunsBTNS.BTNS != null){
+				objWebBTNS.BTNS.AddRange(objFunsBTNS.BTNS);
 			}
 
-			ZZBTNS M02000 = new ZZBTNS();
+			ZZBTNS objPrintBTNS = new ZZBTNS();
 
-			M02000.BTNS_CODE = "ADVANCE;UID02125A";
+			objPrintBTNS.BTNS_CODE = "ADVANCE;UID02125A";
 
-			M02000.UID_CODE = UID_CODE;
-			M02000.BTN_CLASS_CODE = "PRINT";
-			M02000.VIEW_STAGEU_CODE = ZZVIEW_STAGEU_CODE;
+			objPrintBTNS.UID_CODE = UID_CODE;
+			objPrintBTNS.BTN_CLASS_CODE = "PRINT";
+			objPrintBTNS.VIEW_STAGEU_CODE = ZZVIEW_STAGEU_CODE;
 
-			M02000.Trans = Trans;
-			M02000.DATA_STATUS_CODE = _UID02125AEntity.DATA_STATUS_CODE;
-			M02000.Process();
-			if(M02000.BTNS != null){
-				objWebBTNS.BTNS.AddRange(M02000.BTNS);
+			objPrintBTNS.Trans = Trans;
+			objPrintBTNS.DATA_STATUS_CODE = _UID02125AEntity.DATA_STATUS_CODE;
+			objPrintBTNS.Process();
+			if(objPrintBTNS.BTNS != null){
+				objWebBTNS.BTNS.AddRange(objPrintBTNS.BTNS);
 			}
 			oWindow.AddToolBar(objWebBTNS);
 			objZUTRNTPM_USTAGE_CODE.Text = ZZVIEW_STAGEU_CODE;
@@ -460,12 +460,12 @@ namespace Ixlelin.UserPanel
 				// A filter is added only when both a column choice and a search text are present.
 				// If either is empty, the list is unfiltered.
 				if(_WebOption.Text != "" && _WebLookup.Text != ""){
-					string flds1 = "";
+					string cLookup_Columns = "";
 					// Each column name is prefixed with ";". This gives
 					// ";ZUTRNTPM.TRANS_TP_CODE;ZUTRNTPM.TRANS_TP_NAME01;ZUTRNTPM.SIGN_CODE".
-					flds1 += ";ZUTRNTPM.TRANS_TP_CODE";
-					flds1 += ";ZUTRNTPM.TRANS_TP_NAME01";
-					flds1 += ";ZUTRNTPM.SIGN_CODE";
+					cLookup_Columns += ";ZUTRNTPM.TRANS_TP_CODE";
+					cLookup_Columns += ";ZUTRNTPM.TRANS_TP_NAME01";
+					cLookup_Columns += ";ZUTRNTPM.SIGN_CODE";
 					
 					ZZTrace.Error(ZFILE_NAME , "lookup_xxxxxx" + _WebOption.Text);
 					// An option text that already holds ";" is treated as a column list and
@@ -473,7 +473,7 @@ namespace Ixlelin.UserPanel
 					if(_WebOption.Text.IndexOf(";") >= 0){
 						_WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN" , _WebOption.Text , _WebLookup.Text);
 					}else if(_WebOption.Text == "ZZLOOKUP_ANY_COLUMN"){
-						_WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN" , flds1 , _WebLookup.Text);
+						_WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN" , cLookup_Columns , _WebLookup.Text);
 					}else{
 						_WebCellsPanel.AddXWhereClause("" , _WebOption.Text , _WebLookup.Text);
 					}
