@@ -371,7 +371,6 @@ namespace Ixlelin.UserPanel
 			objZUTRNTPM_XUID_CODE.Caption = _Captions.Caption(UID_CODE , "lbl_XUID_CODE") ;
 			objZUTRNTPM_XUID_CODE.Text = UID_CODE;
 			oXForm.AuthObject(objZUTRNTPM_XUID_CODE);
-			string lbl_XUID_CODE = _Captions.Caption(UID_CODE , "lbl_XUID_CODE");
 			// Dependencies are processed and attached only after every control is on the form.
 			objXDepend.Process();
 			oXForm.AddXDepend(objXDepend.Depends);
